@@ -1,0 +1,217 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.IO;
+
+public class AchievementManager : MonoBehaviour {
+
+    public static AchievementManager Instance;
+
+    public List<AchievementManagerItem> AchievementList = new List<AchievementManagerItem>();
+    public bool zmin;
+    //not items
+    public Dictionary<string, int> AchievementDict = new Dictionary<string, int>();
+    public bool CanHaveAchievementItemsSaves;
+
+
+	void Awake () {
+        Instance = this;
+
+      string ccc2 = "";
+      ccc2 = Application.persistentDataPath + "/" + "achievementitems" + ".dat";
+      if (File.Exists(ccc2))
+      {
+        AchievementList = new List<AchievementManagerItem>(LoadAchievementItems("achievementitems"));
+      }
+    }
+
+
+    void Start () {
+        DontDestroyOnLoad(this.gameObject);
+    }
+	
+
+    private bool IsNeedShowAchievement(string index)
+    {
+        AchievementManagerItem ami = GetAchievementForIndex(index);
+        if (ami.NeedShow && ami.IsDone)
+        {
+            ami.NeedShow = false;
+            return true;
+        }
+
+        return false;
+    }
+
+    public void AddValuesMarketAchievement(string index, int val)
+    {
+        AchievementManagerItem ami = GetAchievementForIndex(index);
+        AddValuesAchievementToDict(ami.Index, val);
+        IsDoneAllAchievement();
+    }
+
+    public void AddValuesAchievement(string index, int val)
+    {
+        AchievementManagerItem ami = GetAchievementForIndex(index);
+        AddValuesAchievementToDict(ami.Index, val);
+        if (IsNeedShowAchievement(ami.Index))
+        {
+            GameAchievementManager.Instance.AllAchievementNeedShow.Add(ami.OpenImageName);          
+                GameAchievementManager.Instance.ShowAchiev();
+
+            IsDoneAllAchievement();
+        }
+    }
+    public void IsDoneAllAchievement()
+    {
+        List<AchievementManagerItem> fff = new List<AchievementManagerItem>(AchievementList);
+        int count = fff.Count - 1;
+        int aaa = 0;
+        for (int h = 0; h < fff.Count; h++)
+        {
+            AchievementManagerItem ll = fff[h];
+            if(ll.IsDone)
+            {
+                aaa++;
+                
+            }
+        }
+
+        if(aaa == count)
+        {
+            AchievementManagerItem ami;
+            ami = GetAchievementForIndex("Yokozuna");
+            if (!ami.IsDone)
+            {
+                AddValuesAchievement(ami.Index, 1);
+            }
+        }
+    }
+
+    //Выполнеие открытие ачивки (при уничтожении объекта не должно уничтожать, а позже сохраняться для быстрого доступа)
+    private void AddValuesAchievementToDict(string index, int val)
+    {
+        
+        //обяхательно проверка на завершонность достижения
+        AchievementManagerItem ami = GetAchievementForIndex(index);
+        if (AchievementDict.ContainsKey(index))
+        {
+            ami.CurrentProgress += val;
+            ChackOpenAchievement(ami.Index);
+        }
+        else
+        {
+            //словарь будет добавлять ачивки постоянно после запуска игры
+            AchievementDict.Add(index, val);
+            ami.CurrentProgress += val;
+            ChackOpenAchievement(ami.Index);
+        }
+    }
+
+
+
+    public void ResetItemsValue()
+    {
+        for(int i = 0; i < AchievementList.Count; i++)
+        {
+            AchievementManagerItem ii = AchievementList[i];
+            ii.CurrentProgress = 0;
+            ii.IsOpen = false;
+            ii.IsDone = false;
+            ii.NeedShow = true;
+        }
+        CanHaveAchievementItemsSaves = false;
+        AchievementList.Clear();
+    }
+
+    public AchievementManagerItem GetAchievementForIndex(string Index)
+    {
+        AchievementManagerItem req = null;
+        foreach (AchievementManagerItem ami in AchievementList)
+        {
+            if (Index == ami.Index)
+            {
+                req = ami;
+                break;
+            }
+        }
+
+        return req;
+    }
+
+    public AchievementManagerItem ChackOpenAchievement(string index)
+    {
+        AchievementManagerItem ami = GetAchievementForIndex(index);
+
+        //разблкировано ачивки типа множитель
+        if (ami.CurrentProgress >= 1 && ami.AchievementType == AchievementManagerItem.AchievType.Multiply)
+        {
+            ami.IsOpen = true;
+        }
+
+        if (ami.CurrentProgress >= ami.FinalProgress)
+        {
+            ami.IsOpen = true;
+            ami.IsDone = true;
+        }
+        return ami;
+    }
+
+
+  private List<AchievementManagerItem> LoadAchievementItems(string fileName)
+  {
+   
+    try
+    {
+      string path = "";
+            path = Application.persistentDataPath + "/" + fileName + ".dat";
+
+      if (File.Exists(path))
+      {
+        CanHaveAchievementItemsSaves = true;
+        /* 	Read the file	*/
+        BinaryFormatter bf = new BinaryFormatter();
+        FileStream file = File.Open(path, FileMode.Open);
+        List<AchievementManagerItem> qqq = (List<AchievementManagerItem>)bf.Deserialize(file);
+        file.Close();
+          return qqq;
+      }
+      else
+        CanHaveAchievementItemsSaves = false;
+    }
+    catch (System.Exception e)
+    {
+      Debug.LogWarning("ProblemWithLoadMarketItems", this);
+      Debug.Log(e.Message);
+    }
+    return null;
+  }
+
+    void OnDestroy()
+    {
+        SaveAchievementToFile("achievementitems");
+    }
+    public  void SaveAchievementFile()
+    {
+        SaveAchievementToFile("achievementitems");
+    }
+
+    private  void SaveAchievementToFile(string fileName)
+    {
+        try
+        {
+            string path = "";
+            path = Application.persistentDataPath + "/" + fileName + ".dat";
+            BinaryFormatter bf = new BinaryFormatter();
+            FileStream file = File.Exists(path) ? File.Open(path, FileMode.Open) : File.Create(path);
+            bf.Serialize(file, AchievementList);
+            file.Close();
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogWarning("ProblemWithSaveMarketItems", this);
+            Debug.Log(e.Message);
+        }
+    }
+
+}
