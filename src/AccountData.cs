@@ -37,8 +37,8 @@ public class AccountData
     public int WinBattle;
     public int LoseBattle;
     /// <summary>
-    /// Rank is 1-based when set through SetLevelTo or LevelDecrement, but Init indexes allExpLevels
-    /// directly with it.
+    /// Rank is 1-based when set through SetLevelTo or LevelDecrement; 0 (never set) counts as rank 1
+    /// in Init.
     /// </summary>
     private int LevelCounter;
 
@@ -54,7 +54,7 @@ public class AccountData
     }
     public void Init()
     {
-        currentLevel = AccountManager.Instance.allExpLevels[LevelCounter];
+        currentLevel = AccountManager.Instance.allExpLevels[Math.Max(LevelCounter, 1) - 1];
         myScaleMult = currentLevel.levelScaleMult;
         massMult = currentLevel.massMult;
     }

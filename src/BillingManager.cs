@@ -38,6 +38,7 @@ public class BillingManager : MonoBehaviour
 
 	void Start () 
 	{
+		AllPurchaseItems.ForEach(item => item.Init());
 		InitOpenIAP();
 
 	}
@@ -225,6 +226,7 @@ public class BillingManager : MonoBehaviour
 			if (pu.SKU == purchase.Sku) 
 			{
 				pu.IsPurchase = true;
+				pu.ApplyPurchaseToGameObjects();
 			}
 		}
 	}

@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		UpdateSoundSprite ();
-		UpdateSoundSprite ();
+		UpdateMusicSprite ();
 		GameTimeOutImageLable.text = RoundTime.ToString ();
 		PauseButton.onClick.AddListener (() => {
 			SFXManager.Instance.PlayClick (0.15f);
@@ -550,7 +550,7 @@ public class GameManager : MonoBehaviour {
 				LevelExpSlider.value = 0;
 				indexLevel++;
 				indexLevel = Mathf.Clamp (indexLevel, 1, AccountManager.Instance.allExpLevels.Count);
-				LevelExpSlider.maxValue = AccountManager.Instance.allExpLevels [indexLevel].expNeeded;
+				LevelExpSlider.maxValue = AccountManager.Instance.allExpLevels [indexLevel - 1].expNeeded;
 				SliderText.text = indexLevel.ToString ();
 			}
 		}

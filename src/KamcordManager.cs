@@ -48,6 +48,8 @@ public class KamcordManager : MonoBehaviour, IDragHandler, IEndDragHandler
 
 		StopRecordButton.onClick.AddListener(StopRecording);
 
+		PauseRecordButton.onClick.AddListener(PauseRecording);
+
 		ShowWievButton.onClick.AddListener(ShowView);
 
 
