@@ -313,6 +313,12 @@ public static class Scenes
 		body.mass = 1;
 		body.drag = 3;
 		go.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 3);
+		// A touch box a little wider than the body, on a child: its trigger contact gives Player its TouchPushPower.
+		GameObject touchBox = Obj(name + "Touch", go);
+		touchBox.tag = "Player";
+		BoxCollider2D touch = touchBox.AddComponent<BoxCollider2D>();
+		touch.size = new Vector2(1.7f, 3);
+		touch.isTrigger = true;
 		go.AddComponent<Animator>();
 		PlayerPartsController parts = go.AddComponent<PlayerPartsController>();
 		foreach (CustomizeItem.PlayerPartType type in FighterParts)

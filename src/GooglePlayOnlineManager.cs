@@ -222,7 +222,7 @@ using Game;
 
 		public void OnLeftRoom()
 		{
-			DebugLogger.AddTextToLog("OnLeftRoom "+participant.ParticipantId);
+			DebugLogger.AddTextToLog("OnLeftRoom "+myId);
 		}
 
 		public void OnPeersConnected(string[] participantIds)

@@ -123,6 +123,7 @@ namespace OnePF
 
 		public static void purchaseSubscription(string sku, string developerPayload = "")
 		{
+			UnityEngine.Debug.Log("OpenIAB: subscription purchase of " + sku);
 			purchaseProduct(sku, developerPayload);
 		}
 

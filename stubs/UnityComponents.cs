@@ -26,7 +26,16 @@ namespace UnityEngine
 	{
 		public bool isTrigger;
 		public Vector2 offset;
-		public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
+		/// <summary>The body on this object or the nearest parent; its object hears this collider's contacts too.</summary>
+		public Rigidbody2D attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+					if (t.GetComponent<Rigidbody2D>() != null) return t.GetComponent<Rigidbody2D>();
+				return null;
+			}
+		}
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 

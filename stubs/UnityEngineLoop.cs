@@ -299,7 +299,7 @@ namespace UnityEngine
 				{
 					Collider2D a = colliders[i], b = colliders[j];
 					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if (a.gameObject == b.gameObject || (ra == null && rb == null)) continue;
+					if (ra == rb) continue;
 					Bounds ba = a.bounds, bb = b.bounds;
 					float ox = Math.Min(ba.max.x, bb.max.x) - Math.Max(ba.min.x, bb.min.x);
 					float oy = Math.Min(ba.max.y, bb.max.y) - Math.Max(ba.min.y, bb.min.y);
@@ -337,16 +337,15 @@ namespace UnityEngine
 		private static void Report(Tuple<Collider2D, Collider2D, bool> c, string phase)
 		{
 			Collider2D a = c.Item1, b = c.Item2;
-			if (c.Item3)
-			{
-				Engine.SendToObject(a.gameObject, "OnTrigger" + phase + "2D", b);
-				Engine.SendToObject(b.gameObject, "OnTrigger" + phase + "2D", a);
-			}
-			else
-			{
-				Engine.SendToObject(a.gameObject, "OnCollision" + phase + "2D", new Collision2D(b));
-				Engine.SendToObject(b.gameObject, "OnCollision" + phase + "2D", new Collision2D(a));
-			}
+			Send(a, c.Item3 ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", c.Item3 ? (object)b : new Collision2D(b));
+			Send(b, c.Item3 ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", c.Item3 ? (object)a : new Collision2D(a));
+		}
+
+		private static void Send(Collider2D self, string message, object arg)
+		{
+			Engine.SendToObject(self.gameObject, message, arg);
+			Rigidbody2D body = self.attachedRigidbody;
+			if (body != null && body.gameObject != self.gameObject) Engine.SendToObject(body.gameObject, message, arg);
 		}
 	}
 }
