@@ -75,7 +75,7 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		private readonly List<KeyValuePair<string, StateMachineBehaviour>> behaviours = new List<KeyValuePair<string, StateMachineBehaviour>>();
-		public string CurrentState { get; private set; }
+		private string currentState;
 
 		public void AddStateBehaviour(string state, StateMachineBehaviour behaviour)
 		{
@@ -83,12 +83,11 @@ namespace UnityEngine
 		}
 
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 
 		public void Play(string stateName)
 		{
-			foreach (var b in behaviours.Where(b => b.Key == CurrentState)) b.Value.OnStateExit(this, new AnimatorStateInfo(), 0);
-			CurrentState = stateName;
+			foreach (var b in behaviours.Where(b => b.Key == currentState)) b.Value.OnStateExit(this, new AnimatorStateInfo(), 0);
+			currentState = stateName;
 			foreach (var b in behaviours.Where(b => b.Key == stateName)) b.Value.OnStateEnter(this, new AnimatorStateInfo(), 0);
 		}
 	}

@@ -149,8 +149,6 @@ namespace UnityEngine
 			if (newParent != null) newParent.children.Add(this);
 			if (worldPositionStays) position = world;
 		}
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 		public Vector3 position

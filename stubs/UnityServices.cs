@@ -162,10 +162,8 @@ namespace UnityEngine
 
 	public class LocalUser
 	{
-		public bool authenticated { get; private set; }
 		public void Authenticate(Action<bool> callback)
 		{
-			authenticated = true;
 			Debug.Log("Social: local user signed in");
 			callback(true);
 		}
