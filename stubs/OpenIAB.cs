@@ -76,20 +76,6 @@ namespace OnePF
 		internal static void PurchaseFailed(int errorCode, string message) { purchaseFailedEvent?.Invoke(errorCode, message); }
 		internal static void ConsumeSucceeded(Purchase purchase) { consumePurchaseSucceededEvent?.Invoke(purchase); }
 		internal static void ConsumeFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
-
-		internal static void Clear()
-		{
-			billingSupportedEvent = null;
-			billingNotSupportedEvent = null;
-			queryInventorySucceededEvent = null;
-			queryInventoryFailedEvent = null;
-			purchaseSucceededEvent = null;
-			purchaseFailedEvent = null;
-			consumePurchaseSucceededEvent = null;
-			consumePurchaseFailedEvent = null;
-			restoreSucceededEvent = null;
-			transactionRestoredEvent = null;
-		}
 	}
 
 	public static class OpenIAB
@@ -152,12 +138,11 @@ namespace OnePF
 			paid.Add(sku);
 		}
 
-		// Test-only: forgets owned and paid SKUs and every event subscriber.
+		// Test-only: forgets owned and paid SKUs.
 		public static void Reset()
 		{
 			owned.Clear();
 			paid.Clear();
-			OpenIABEventManager.Clear();
 		}
 	}
 }

@@ -31,9 +31,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				for (Transform t = transform; t != null; t = t.parent)
-					if (t.GetComponent<Rigidbody2D>() != null) return t.GetComponent<Rigidbody2D>();
-				return null;
+				Rigidbody2D body = null;
+				for (Transform t = transform; body == null && t != null; t = t.parent) body = t.GetComponent<Rigidbody2D>();
+				return body;
 			}
 		}
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
