@@ -138,7 +138,7 @@ public static class Commands
 		Engine.Frame();
 	}
 
-	/// <summary>Prints what the object shows: active or not, text, sprite, slider value, a locked button.</summary>
+	/// <summary>Prints what the object shows: active or not, text, sprite, a disabled image, slider value, a locked button.</summary>
 	static void Show(string[] words)
 	{
 		GameObject go = Named(words);
@@ -153,6 +153,7 @@ public static class Commands
 		if (field != null) parts.Add("text \"" + field.text + "\"");
 		Sprite sprite = image != null ? image.sprite : spriteRenderer != null ? spriteRenderer.sprite : null;
 		if (sprite != null) parts.Add("sprite " + sprite.name);
+		if (image != null && !image.enabled) parts.Add("image disabled");
 		if (slider != null) parts.Add("value " + slider.value.ToString(CultureInfo.InvariantCulture) + "/" + slider.maxValue.ToString(CultureInfo.InvariantCulture));
 		if (button != null && !button.interactable) parts.Add("not interactable");
 		Console.WriteLine(go.name + ": " + string.Join(", ", parts));

@@ -368,8 +368,8 @@ public class GameManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Uses scaled time, so the round clock stops while paused. When it reaches zero the round is
-	/// scored as a draw.
+	/// Uses scaled time, so the round clock stops while paused. When it reaches zero in a round not
+	/// yet decided by a push-out (both fighters still active), the round is scored as a draw.
 	/// </summary>
 	IEnumerator StartTimeOutTimer (float p) {
 		while (p > 0) {
@@ -380,6 +380,8 @@ public class GameManager : MonoBehaviour {
 
 			GameTimeOutImageLable.text = p.ToString ();
 		}
+		if (!Player1.IsActive && !Player2.IsActive)
+			yield break;
 
 		Player1.IsActive = false;
 		Player2.IsActive = false;
@@ -476,10 +478,10 @@ public class GameManager : MonoBehaviour {
 				}
 
 
-				if (Player2Wins ==  P2WinImages.Length) {
+				if (!Player2.ItsBot && Player2Wins ==  P2WinImages.Length) {
 					Player2.CheckAchievement (true);
 				}
-				else {
+				else if (!Player2.ItsBot) {
 					Player2.CheckAchievement (false);
 				}
 
@@ -597,6 +599,7 @@ public class GameManager : MonoBehaviour {
 		P2WinImages [Player2Wins - 1].sprite = WinSprite;
 		Player2.WinAction ();
 		WinText.text = "Dead Heat";
+		WinImage.gameObject.SetActive (true);
 
 		ChackFinishGame ();
 	}

@@ -46,6 +46,7 @@ public class PreloadSceneManager : MonoBehaviour
 
 		LogoImage.gameObject.SetActive(false);
 		LoadingImage.gameObject.SetActive(true);
+		LoadingImage.enabled = true;
 
 		loadingWaitTimer = new WaitForSeconds(loadingWaitTime);
 		yield return loadingWaitTimer;

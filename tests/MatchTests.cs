@@ -195,7 +195,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void RoundsScoreTheSideThatPushedOutAndTheClockScoresBothSides()
+	public void RoundsScoreTheSideThatPushedOutTheClockScoresBothSidesAndALatePushOutOnce()
 	{
 		using (GameRun run = Start(new GameRun(), false))
 		{
@@ -214,8 +214,17 @@ public class MatchTests
 			run.Do("wait 1.5");
 			Assert.Equal(new[] { 2, 2 }, new[] { Game.Player1Wins, Game.Player2Wins });
 			Assert.Equal(new[] { "Dead Heat", "0", "WinMark", "WinMark" }, new[] { Shows("WinText"), Shows("GameTimeOutImageLable"), Shows("P1WinImage2"), Shows("P2WinImage2") });
+			Assert.True(Engine.Find("WinImage").activeInHierarchy);
 			run.Do("wait 2.1");
 			Assert.Equal(1f, Time.timeScale);
+
+			WaitForRound(run).Do("wait 29");
+			TapOut(run, "PushButtonPlayer1");
+			Assert.Equal("1", Shows("GameTimeOutImageLable"));
+			run.Do("wait 2.5");
+			Assert.Equal(new[] { 3, 2 }, new[] { Game.Player1Wins, Game.Player2Wins });
+			Assert.Equal(new[] { "Player1", "0" }, new[] { Shows("WinText"), Shows("GameTimeOutImageLable") });
+			Assert.Equal(0f, Time.timeScale);
 		}
 	}
 

@@ -133,7 +133,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void AMatchFinishesAchievementsShowsTheirBannerAndSavesThem()
+	public void OnePlayerMatchesFinishTheHumansAchievementsShowTheirBannersAndSaveThem()
 	{
 		string dataDir;
 		using (GameRun run = Lobby(new GameRun(), "OnePlayerButton"))
@@ -155,6 +155,17 @@ public class MenuTests
 			run.Do("wait 4");
 			Assert.Equal(400, banner.rectTransform.localPosition.y);
 			Assert.Empty(GameAchievementManager.Instance.AllAchievementNeedShow);
+
+			AchievementManagerItem firstSteps = AchievementManager.Instance.GetAchievementForIndex("FirstSteps");
+			AchievementManagerItem asSteel = AchievementManager.Instance.GetAchievementForIndex("AsSteel");
+			Assert.Equal(0, firstSteps.CurrentProgress);
+			for (int match = 0; match < 3; match++)
+			{
+				run.Do("click RestartButton", "wait 0.5", "click Player1StartButton", "wait 4");
+				for (int i = 0; i < 60 && GameManager.Instance.Player1Wins < 3; i++) run.Do("tap PushButtonPlayer1 30");
+				run.Do("wait 2.5");
+			}
+			Assert.True(firstSteps.IsDone && asSteel.IsDone);
 		}
 		using (GameRun run = new GameRun(dataDir))
 		{
@@ -178,13 +189,6 @@ public class MenuTests
 			achievements.AddValuesAchievement(king.Index, 9);
 			Assert.True(king.IsDone);
 			Assert.Contains("KingOfTheRing", GameAchievementManager.Instance.AllAchievementNeedShow);
-
-			AchievementManagerItem row = achievements.GetAchievementForIndex("AsSteel");
-			GameAchievementManager.Instance.CheckWinOrLoseBattle(true);
-			GameAchievementManager.Instance.CheckWinOrLoseBattle(true);
-			Assert.True(row.IsOpen && row.CurrentProgress == 2);
-			GameAchievementManager.Instance.CheckWinOrLoseBattle(false);
-			Assert.Equal(0, row.CurrentProgress);
 
 			AchievementManagerItem yokozuna = achievements.GetAchievementForIndex("Yokozuna");
 			foreach (AchievementManagerItem item in achievements.AchievementList.Where(a => a.Index != "Yokozuna" && a.Index != "Loser"))

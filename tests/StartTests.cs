@@ -14,7 +14,7 @@ public class StartTests
 			Assert.True(logo.color.a >= 1f);
 			Assert.False(run.Get<Image>("LoadingImage").enabled);
 			run.Do("wait 2.5");
-			Assert.True(Engine.Find("LoadingImage").activeInHierarchy);
+			Assert.True(Engine.Find("LoadingImage").activeInHierarchy && run.Get<Image>("LoadingImage").enabled);
 			Assert.False(Engine.Find("LogoImage").activeInHierarchy);
 			run.Do("wait 3");
 			Assert.Equal("MainMenu_Scene", Application.loadedLevelName);
