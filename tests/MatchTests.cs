@@ -32,7 +32,7 @@ public class MatchTests
 		for (int i = 0; i < 150 && Game.Player1Wins + Game.Player2Wins == before; i++) run.Do("tap " + button);
 	}
 
-	static void WinRounds(GameRun run, int rounds)
+	internal static void WinRounds(GameRun run, int rounds)
 	{
 		for (int round = 0; round < rounds; round++) TapOut(WaitForRound(run), "PushButtonPlayer1");
 	}

@@ -161,8 +161,8 @@ public class MenuTests
 			Assert.Equal(0, firstSteps.CurrentProgress);
 			for (int match = 0; match < 3; match++)
 			{
-				run.Do("click RestartButton", "wait 0.5", "click Player1StartButton", "wait 4");
-				for (int i = 0; i < 60 && GameManager.Instance.Player1Wins < 3; i++) run.Do("tap PushButtonPlayer1 30");
+				run.Do("click RestartButton", "wait 0.5", "click Player1StartButton");
+				MatchTests.WinRounds(run, 3);
 				run.Do("wait 2.5");
 			}
 			Assert.True(firstSteps.IsDone && asSteel.IsDone);
