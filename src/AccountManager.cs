@@ -86,7 +86,7 @@ public class AccountManager : MonoBehaviour
 			if (File.Exists(path))
 			{
 				BinaryFormatter bf = new BinaryFormatter();
-				FileStream file = File.Open(path, FileMode.Open);
+				using FileStream file = File.Open(path, FileMode.Open);
 				AccountSaveData save = (AccountSaveData)bf.Deserialize(file);
 				file.Close();
 				return save;
@@ -117,7 +117,7 @@ public class AccountManager : MonoBehaviour
 				PurchasedItemsNamesList = PurchasedItemsNamesList
 			};
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Create(path);
+			using FileStream file = File.Create(path);
 			bf.Serialize(file, save);
 			file.Close();
 		}

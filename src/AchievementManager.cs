@@ -120,8 +120,6 @@ public class AchievementManager : MonoBehaviour {
             ii.IsDone = false;
             ii.NeedShow = true;
         }
-        CanHaveAchievementItemsSaves = false;
-        AchievementList.Clear();
     }
 
     public AchievementManagerItem GetAchievementForIndex(string Index)
@@ -171,7 +169,7 @@ public class AchievementManager : MonoBehaviour {
         CanHaveAchievementItemsSaves = true;
         /* 	Read the file	*/
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream file = File.Open(path, FileMode.Open);
+        using FileStream file = File.Open(path, FileMode.Open);
         List<AchievementManagerItem> qqq = (List<AchievementManagerItem>)bf.Deserialize(file);
         file.Close();
           return qqq;
@@ -203,7 +201,7 @@ public class AchievementManager : MonoBehaviour {
             string path = "";
             path = Application.persistentDataPath + "/" + fileName + ".dat";
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Exists(path) ? File.Open(path, FileMode.Open) : File.Create(path);
+            using FileStream file = File.Exists(path) ? File.Open(path, FileMode.Open) : File.Create(path);
             bf.Serialize(file, AchievementList);
             file.Close();
         }

@@ -28,8 +28,7 @@ public class AnimatorTriggerManager : StateMachineBehaviour
             switch (OSType)
             {
                 case OnStateType.Enter:
-                    // Volume argument is fixed at 1; the volume field is not passed.
-                    SFXManager.Instance.PlaySound(EnterSound, 1);
+                    SFXManager.Instance.PlaySound(EnterSound, volume);
                     break;
                 case OnStateType.Exit:
 
@@ -54,7 +53,7 @@ public class AnimatorTriggerManager : StateMachineBehaviour
 
                     break;
                 case OnStateType.Exit:
-                    SFXManager.Instance.PlaySound(ExitSound, 1);
+                    SFXManager.Instance.PlaySound(ExitSound, volume);
                     break;
                 default:
                     break;

@@ -28,7 +28,7 @@ public class CameraShake : MonoBehaviour
 
     public void Shake(float shakeTime = 0.05f, float waitTime = 0, float shakeAmount = 0.1f, float decreaseFactor = 0.2f)
     {
-        StartCoroutine(StartShakeEnumerator(shakeTime, waitTime, 0.1f, 0.2f));
+        StartCoroutine(StartShakeEnumerator(shakeTime, waitTime, shakeAmount, decreaseFactor));
     }
 
     IEnumerator StartShakeEnumerator(float shakeTime, float waitTime = 0, float shakeAmount = 0.1f, float decreaseFactor = 0.2f)

@@ -26,8 +26,8 @@ public class CloudItem : MonoBehaviour
         set { gameObject.SetActive(value); }
     }
 
-    // Use this for initialization
-    void Start()
+    // Use this for initialization; runs before OnEnable starts the first move.
+    void Awake()
     {
         _renderer = GetComponent<SpriteRenderer>();
         _myBounds = _renderer.bounds;

@@ -529,7 +529,7 @@ public class GameManager : MonoBehaviour {
 		AccountData ad = AccountManager.Instance.myAccountData;
 		AccountManager aManager = AccountManager.Instance;
 
-		while (ad.currentLevel.index < aManager.allExpLevels.Count || tempExpSlider <= exp && Instance.SliderIsActiv) {
+		while ((ad.currentLevel.index < aManager.allExpLevels.Count || tempExpSlider <= exp) && Instance.SliderIsActiv) {
 
 			if (tempExpSlider >= exp) break;
 
@@ -611,11 +611,10 @@ public class GameManager : MonoBehaviour {
 		UnityAnalyticsIntegration.Instance.SendQuitType ("CloseManual");
 	}
 
-	void FixedUpdate () {
-		// FixedUpdate runs several times per held key, so each call toggles pause after 2 s and
-		// repeated toggles can cancel out.
-		if (Input.GetKey (KeyCode.Escape) && gameObject.activeInHierarchy) {
-			StartCoroutine (WaitAndPauseGame ());
+	void Update () {
+		// Each press toggles pause once; Update still runs while paused, so Escape also resumes.
+		if (Input.GetKeyDown (KeyCode.Escape) && gameObject.activeInHierarchy) {
+			PauseGame ();
 		}
 	}
 }

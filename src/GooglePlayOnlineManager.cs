@@ -8,7 +8,7 @@ using Game;
 
 	/// <summary>
 	/// Experimental room sync: every frame it broadcasts both fighters' position and scale and
-	/// applies the same data received from the peer.
+	/// applies the peer's own fighter from the data it receives (the server plays Player1).
 	/// </summary>
 	public class GooglePlayOnlineManager : MonoBehaviour, RealTimeMultiplayerListener
 	{
@@ -106,8 +106,10 @@ using Game;
 				System.Array.Copy (data, 12, player1ScaleBytes, 0, 12);
 				Vector3 player1PosVector = ByteManager.Instance.DecodeVector3(player1PosBytes);
 				Vector3 player1ScaleVector = ByteManager.Instance.DecodeVector3(player1ScaleBytes);
-				Player1.transform.position = player1PosVector;
-				Player1.transform.localScale = player1ScaleVector;
+				if (serverId != myId) {
+					Player1.transform.position = player1PosVector;
+					Player1.transform.localScale = player1ScaleVector;
+				}
 
 				byte[] player2PosBytes = new byte[12];
 				byte[] player2ScaleBytes = new byte[12];
@@ -115,8 +117,10 @@ using Game;
 				System.Array.Copy (data, 36, player2ScaleBytes, 0, 12);
 				Vector3 player2PosVector = ByteManager.Instance.DecodeVector3(player2PosBytes);
 				Vector3 player2ScaleVector = ByteManager.Instance.DecodeVector3(player2ScaleBytes);
-				Player2.transform.position = player2PosVector;
-				Player2.transform.localScale = player2ScaleVector;
+				if (serverId == myId) {
+					Player2.transform.position = player2PosVector;
+					Player2.transform.localScale = player2ScaleVector;
+				}
 			}
 		}
 			
@@ -223,6 +227,7 @@ using Game;
 		public void OnLeftRoom()
 		{
 			DebugLogger.AddTextToLog("OnLeftRoom "+myId);
+			StopAllCoroutines ();
 		}
 
 		public void OnPeersConnected(string[] participantIds)
@@ -237,12 +242,14 @@ using Game;
 		public void OnPeersDisconnected(string[] participantIds)
 		{
 			DebugLogger.AddTextToLog("OnPeersDisconnected");
+			StopAllCoroutines ();
 		}
 
 		#endregion
 
 		void Update () {
 			if (Input.GetKeyDown (KeyCode.Escape)) {
+				LeaveGame ();
 				Application.LoadLevel ("MainMenu_Scene");
 			}
 		}

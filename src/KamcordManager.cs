@@ -126,7 +126,7 @@ public class KamcordManager : MonoBehaviour, IDragHandler, IEndDragHandler
 			// Closing the panel also ends any recording in progress.
 			if (Kamcord.IsRecording())
 			{
-				Kamcord.StopRecording();
+				StopRecording();
 			}
 		}
 	}

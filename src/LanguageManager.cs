@@ -133,8 +133,11 @@ public class LanguageManager : MonoBehaviour
 		else
 		{
 			languageIndex = 1;
+			if (currentLanguage != null)
+				currentLanguage.isActive = false;
 			currentLanguage = AllLanguages[languageIndex - 1];
 		}
+		currentLanguage.isActive = true;
 
 		if (isLanguageChange != null)
 		{
@@ -151,6 +154,8 @@ public class LanguageManager : MonoBehaviour
 		{
 			if (l.Language == lang)
 			{
+				if (currentLanguage != null)
+					currentLanguage.isActive = false;
 				currentLanguage = l;
 				languageIndex = i;
 

@@ -174,7 +174,7 @@ public class PlayerBot : Player
             for (int i = 0; i < skillButtonsList.Length; i++)
             {
                 Button skilButton = skillButtonsList[i].GetComponent<Button>();
-                if (skillButtonsList[i].SkillType == SkillButton.SkillButtonType.Terra && skilButton.interactable)
+                if (skillButtonsList[i].SkillType == SkillButton.SkillButtonType.Fire && skilButton.interactable)
                 {
                     UnityEngine.Debug.Log("Fire");
                     skillButtonsList[i].ActivateSkillButton();

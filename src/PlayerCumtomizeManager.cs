@@ -11,7 +11,7 @@ public class PlayerCumtomizeManager : MonoBehaviour
 
     public List<Sprite> AllMarketPlayerSpritesList;
 
-    Dictionary<string, PurchaseSaveData> purchasedItemsNamesList;
+    Dictionary<string, PurchaseSaveData> purchasedItemsNamesList = new Dictionary<string, PurchaseSaveData>();
     private void Awake()
     {
         Instance = this;
@@ -25,7 +25,7 @@ public class PlayerCumtomizeManager : MonoBehaviour
 
         if (AccountManager.Instance)
         {
-            // When no AccountManager exists, the dictionary stays null and the loop below throws.
+            // When no AccountManager exists, the dictionary stays empty and no purchase is added.
             purchasedItemsNamesList = new Dictionary<string, PurchaseSaveData>(AccountManager.Instance.PurchasedItemsNamesList);
         }
 

@@ -148,8 +148,7 @@ public class PushUIButton : MonoBehaviour, IPointerDownHandler,IPointerUpHandler
         Debug.Log("Reset clicks!!!!!!!!");
         NumOfClick = 0;
         AllClickForRaund = 0;
-        // Zeroing lastClickTime makes the idle timer reset to 0, so the false event fires every
-        // frame afterwards.
-        lastClickTime = 0;
+        // The idle timer starts again from lastClickTime.
+        cooldown = lastClickTime;
     }
 }

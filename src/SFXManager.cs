@@ -77,18 +77,18 @@ public class SFXManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reading gives "enabled" (not muted), but assigning sets mute directly, so true here mutes.
+	/// Enabled means not muted, for reading and assigning.
 	/// </summary>
 	public bool MusicEnabled
 	{
 		get { return !MusicAudioSource.mute; }
-		set { MusicAudioSource.mute = value; }
+		set { MusicAudioSource.mute = !value; }
 	}
 
 	public bool SoundEnabled
 	{
 		get { return !SoundsAudioSource.mute; }
-		set { SoundsAudioSource.mute = value; }
+		set { SoundsAudioSource.mute = !value; }
 	}
 
 	private void Awake()
@@ -123,9 +123,9 @@ public class SFXManager : MonoBehaviour
 		}
 		else
 		{
-			// Without a saved value this assigns the current mute flag back to itself, so the
+			// Without a saved value this assigns the current state back to itself, so the
 			// Inspector setting is kept.
-			SoundEnabled = SoundsAudioSource.mute;
+			SoundEnabled = !SoundsAudioSource.mute;
 		}
 
 		if (PlayerPrefs.HasKey("MusicEnabled"))
@@ -136,7 +136,7 @@ public class SFXManager : MonoBehaviour
 		}
 		else
 		{
-			MusicEnabled = MusicAudioSource.mute;
+			MusicEnabled = !MusicAudioSource.mute;
 		}
 	}
 

@@ -55,9 +55,9 @@ public class SkillButton : MonoBehaviour
     /// </summary>
 	public void InteractableButton(int click)
 	{
-        // Called on every counted click with the round total, so a skill that is cooling down can
-        // be re-enabled early by the next click.
-        if (click >= ClickForOpenSkill)
+        // Called on every counted click with the round total; a skill that is cooling down stays
+        // locked until its reload has filled.
+        if (click >= ClickForOpenSkill && OreolImage.fillAmount >= 1)
         {
             _myButton.interactable = true;
             _isCanActivate = true;
@@ -91,9 +91,8 @@ public class SkillButton : MonoBehaviour
 		_isCanActivate = false;
 		while (OreolImage.fillAmount < 1)
 		{
-            // Fill grows by fixedDeltaTime per rendered frame, so real reload time depends on
-            // frame rate; with 0.02 and ReloadTime 3 it takes 150 frames.
-            OreolImage.fillAmount += Time.fixedDeltaTime / ReloadTime;
+            // Fill grows by the frame's time, so the reload takes ReloadTime seconds.
+            OreolImage.fillAmount += Time.deltaTime / ReloadTime;
             yield return null;
 		}
 		_myButton.interactable = true;

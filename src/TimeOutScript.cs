@@ -14,8 +14,7 @@ public class TimeOutScript : MonoBehaviour
 		TimeLable = GetComponentInChildren<Text>();
 
 		currentTime = MaxTime;
-		// Shows 10 regardless of MaxTime.
-		TimeLable.text = 10.ToString();
+		TimeLable.text = MaxTime.ToString();
 		StartCoroutine(StartTimeOut());
 	}
 	IEnumerator StartTimeOut()

@@ -120,7 +120,7 @@ public class MarketOnlineTests
 	}
 
 	[Fact]
-	public void QuickRoomStreamsBothFightersAndTheOpponentMovesThem()
+	public void QuickRoomStreamsBothFightersAndTheOpponentMovesItsOwn()
 	{
 		using (GameRun run = Online().Do("click StartRandomRoomButton", "click Player1Button", "wait 0.5", "click GetMyIDButton", "click ShowAllParcipiansButton"))
 		{
@@ -129,8 +129,9 @@ public class MarketOnlineTests
 			Assert.NotEqual(new Vector3(-1.5f, 0, 0), Fighter(1).position);
 			Assert.Equal(Message(Fighter(1).position, Fighter(1).localScale, Fighter(2).position, Fighter(2).localScale), sent);
 
+			Vector3 mine = Fighter(1).position, myScale = Fighter(1).localScale;
 			PlayGamesPlatform.Instance.RealTime.OpponentSends(false, Message(new Vector3(1, 2, 0), new Vector3(-1, 1, 1), new Vector3(3, 4, 0), new Vector3(1, 2, 1)));
-			Assert.True(Fighter(1).position == new Vector3(1, 2, 0) && Fighter(1).localScale == new Vector3(-1, 1, 1));
+			Assert.True(Fighter(1).position == mine && Fighter(1).localScale == myScale);
 			Assert.True(Fighter(2).position == new Vector3(3, 4, 0) && Fighter(2).localScale == new Vector3(1, 2, 1));
 
 			run.Do("click LeaveGameButton");
@@ -150,7 +151,7 @@ public class MarketOnlineTests
 			PlayGamesPlatform.Instance.RealTime.OpponentSends(false, Message(Vector3.one, Vector3.one, Vector3.one, Vector3.one, 47));
 			Assert.True(Fighter(1).position == start1 && Fighter(2).position == start2);
 			PlayGamesPlatform.Instance.RealTime.OpponentSends(false, Message(Vector3.one, Vector3.one, new Vector3(0, 1, 0), Vector3.one, 48));
-			Assert.True(Fighter(1).position == Vector3.one && Fighter(2).position == new Vector3(0, 1, 0));
+			Assert.True(Fighter(1).position == start1 && Fighter(2).position == new Vector3(0, 1, 0));
 
 			run.Do("click LeaveGameButton");
 			Assert.Contains("OnLeftRoom p_1", Log(run));

@@ -146,6 +146,8 @@ public class MatchTests
 			float x = Game.Player1.transform.position.x;
 			run.Do("tap PushButtonPlayer2 20");
 			Assert.InRange(Game.Player1.transform.position.x, x - 0.5f, x);
+			run.Do("tap PushButtonPlayer1");
+			Assert.False(Open("Player1TerraSkillButton"));
 			run.Do("wait 2.5");
 			Assert.Equal(look, Shows("Player1Face_Layer1"));
 			Assert.Equal(1f, body.mass);
@@ -154,23 +156,29 @@ public class MatchTests
 	}
 
 	[Theory]
-	[InlineData("Water", 30)]
-	[InlineData("Wind", 40)]
-	public void WaterAndWindPassThroughAndReFaceBothFighters(string skill, int clicks)
+	[InlineData("Water", 30, 1)]
+	[InlineData("Wind", 40, 1)]
+	[InlineData("Water", 30, 2)]
+	public void WaterAndWindPassThroughReFaceBothFightersAndSwapTheLoseZonesForTheRound(string skill, int clicks, int user)
 	{
 		using (GameRun run = Start(new GameRun(), false))
 		{
-			Player one = Game.Player1, two = Game.Player2;
+			Player one = Game.Player1, two = Game.Player2, skilled = user == 1 ? one : two;
 			for (int i = 0; i < clicks; i++) run.Do("tap PushButtonPlayer1", "tap PushButtonPlayer2");
-			run.Do("wait 1", "click Player1" + skill + "SkillButton");
-			Assert.True(one.GetComponent<Rigidbody2D>().isKinematic);
-			run.Do("tap PushButtonPlayer2", "wait 3.2");
+			run.Do("wait 1", "click Player" + user + skill + "SkillButton");
+			Assert.True(skilled.GetComponent<Rigidbody2D>().isKinematic);
+			run.Do("tap PushButtonPlayer" + (3 - user), "wait 3.2");
 			Assert.True(two.transform.position.x < one.transform.position.x);
-			Assert.False(one.GetComponent<Rigidbody2D>().isKinematic);
+			Assert.False(skilled.GetComponent<Rigidbody2D>().isKinematic);
 			Assert.Equal(new[] { -1f, -1f, 1f, 1f }, new[] { one.transform.localScale.x, one.MoveVector3.x, two.transform.localScale.x, two.MoveVector3.x });
 			Assert.Equal("Player2LoseZone", one.PlayerLoseZone.name);
 			Assert.Equal("Player1LoseZone", two.PlayerLoseZone.name);
 			Assert.Equal(0, Game.Player1Wins + Game.Player2Wins);
+
+			TapOut(run, "PushButtonPlayer1");
+			WaitForRound(run);
+			Assert.Equal("Player1LoseZone", one.PlayerLoseZone.name);
+			Assert.Equal("Player2LoseZone", two.PlayerLoseZone.name);
 		}
 	}
 
@@ -195,6 +203,20 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void BotCountersPlayerOnesWaterWithFire()
+	{
+		using (GameRun run = Start(new GameRun(), true))
+		{
+			PushUIButton botButton = run.Get<PushUIButton>("PushButtonPlayer2");
+			botButton.AllClickForRaund = 40;
+			botButton.ActivateButtonSkill();
+			Game.Player1.waterSkillEnabled = true;
+			for (int i = 0; i < 20 && !Game.Player2.inSkill; i++) Game.Player2.GetComponent<PlayerBot>().PlayerActivateSkill();
+			Assert.Equal("Fire_Face_Layer1", Shows("Player2Face_Layer1"));
+		}
+	}
+
+	[Fact]
 	public void RoundsScoreTheSideThatPushedOutTheClockScoresBothSidesAndALatePushOutOnce()
 	{
 		using (GameRun run = Start(new GameRun(), false))
@@ -204,6 +226,12 @@ public class MatchTests
 			Assert.Equal(new[] { "WinMarkEmpty", "WinMark", "Player2" }, new[] { Shows("P1WinImage1"), Shows("P2WinImage1"), Shows("WinText") });
 
 			WaitForRound(run);
+			int idle = 0;
+			PushUIButton.clickHeader counter = (index, pressed) => idle++;
+			PushUIButton.onClickPushButton += counter;
+			try { run.Do("wait 0.9"); }
+			finally { PushUIButton.onClickPushButton -= counter; }
+			Assert.InRange(idle, 0, 2);
 			TapOut(run, "PushButtonPlayer1");
 			Assert.Equal(new[] { 1, 1 }, new[] { Game.Player1Wins, Game.Player2Wins });
 			Assert.Equal("Player1", Shows("WinText"));
@@ -260,6 +288,10 @@ public class MatchTests
 			run.Do("click PauseButton");
 			Assert.Equal(1f, Time.timeScale);
 			Assert.False(Engine.Find("PausePanel").activeInHierarchy);
+			run.Do("key Escape");
+			Assert.True(Time.timeScale == 0f && Engine.Find("PausePanel").activeInHierarchy);
+			run.Do("key Escape", "wait 2.5");
+			Assert.True(Time.timeScale == 1f && !Engine.Find("PausePanel").activeInHierarchy);
 
 			run.Do("click PauseButton", "click SoundButton", "click MusicButton");
 			Assert.Equal(new[] { "SoundOff", "MusicOn" }, new[] { Shows("SoundButton"), Shows("MusicButton") });

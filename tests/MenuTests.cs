@@ -197,6 +197,11 @@ public class MenuTests
 			achievements.AddValuesAchievement("Loser", 1);
 			Assert.True(yokozuna.IsDone);
 			Assert.Contains("Yokozuna", GameAchievementManager.Instance.AllAchievementNeedShow);
+
+			achievements.ResetItemsValue();
+			achievements.AddValuesAchievement(king.Index, 1);
+			Assert.Equal(19, achievements.AchievementList.Count);
+			Assert.True(king.IsOpen && !king.IsDone && !yokozuna.IsDone && yokozuna.CurrentProgress == 0);
 		}
 	}
 
@@ -294,6 +299,9 @@ public class MenuTests
 			using (GameRun run = new GameRun())
 			{
 				Screen.width = 960;
+				while (Application.loadedLevelName != "MainMenu_Scene") Engine.Frame();
+				foreach (string point in new[] { "CloudSpawnPoint1", "CloudSpawnPoint2" })
+					Engine.Find(point).transform.position = new Vector3(1, 2, 0);
 				run.Do("wait 6");
 				Assert.Equal(0.75f, Camera.main.projectionMatrix[0, 0], 3);
 				bool crossed = false;
@@ -303,17 +311,17 @@ public class MenuTests
 					bool was = cloud.activeSelf;
 					run.Do("wait 0.1");
 					crossed = was && !cloud.activeSelf;
-					if (crossed) Assert.InRange(cloud.transform.position.x, -10f, -9.5f);
+					if (crossed) Assert.Equal(new Vector3(1, 2, 0), cloud.transform.position);
 				}
 				Assert.True(crossed);
 
 				Screen.width = 1280;
 				run.Do("click StartGameButton", "wait 1.1", "click OnePlayerButton", "wait 0.1", "click ClosePrepareTutorialButton");
 				Assert.Equal(1, new[] { "Background1", "Background2", "Background3" }.Count(Active));
-				CameraShake.Instance.Shake();
-				run.Do("wait 0.1");
+				CameraShake.Instance.Shake(0.05f, 0, 0.1f, 0.1f);
+				run.Do("wait 0.4");
 				Assert.NotEqual(new Vector3(0, 0, -10), Camera.main.transform.localPosition);
-				run.Do("wait 0.3");
+				run.Do("wait 0.2");
 				Assert.Equal(new Vector3(0, 0, -10), Camera.main.transform.localPosition);
 			}
 		}

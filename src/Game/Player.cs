@@ -99,8 +99,7 @@ namespace Game
             PushUIButton.onClickPushButton += PushUIButton_onClickPushButton;
         }
         /// <summary>
-        /// A press flag arrives for any player index. A press for another index also clears this
-        /// player's flag.
+        /// A press flag arrives for any player index; only this player's own index changes its flag.
         /// </summary>
         private void PushUIButton_onClickPushButton(int val, bool bo)
         {
@@ -108,7 +107,7 @@ namespace Game
             {
                 isClicing = true;
             }
-            else
+            else if (val == PlayerIndex)
             {
                 isClicing = false;
             }
@@ -254,6 +253,7 @@ namespace Game
             // from the Start snapshot.
             transform.localScale = startScale;
             MoveVector3 = startMoveVector;
+            PlayerLoseZone = myStartLoseZone;
             GameObject[] allPlayerLozeZone = GameObject.FindGameObjectsWithTag("PlayersLoseZone");
             foreach (GameObject item in allPlayerLozeZone)
             {
@@ -476,11 +476,13 @@ namespace Game
                     transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
                     MoveVector3.x = -MoveVector3.x;
 
-                    // From player 2's side the facing flips as well, but the lose zones stay as
-                    // they are.
+                    // From player 2's side the facing flips and the lose zones swap as well.
                     player1.transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
                     Player collPlayer = player1.gameObject.GetComponent<Player>();
                     collPlayer.MoveVector3.x = -collPlayer.MoveVector3.x;
+                    Collider2D enemyLozeZone = collPlayer.PlayerLoseZone;
+                    collPlayer.PlayerLoseZone = PlayerLoseZone;
+                    PlayerLoseZone = enemyLozeZone;
                 }
             }
             #endregion
@@ -564,6 +566,9 @@ namespace Game
                     player1.transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
                     Player collPlayer = player1.gameObject.GetComponent<Player>();
                     collPlayer.MoveVector3.x = -collPlayer.MoveVector3.x;
+                    Collider2D enemyLozeZone = collPlayer.PlayerLoseZone;
+                    collPlayer.PlayerLoseZone = PlayerLoseZone;
+                    PlayerLoseZone = enemyLozeZone;
                 }
             }
             #endregion
