@@ -88,7 +88,6 @@ public class AccountManager : MonoBehaviour
 				BinaryFormatter bf = new BinaryFormatter();
 				using FileStream file = File.Open(path, FileMode.Open);
 				AccountSaveData save = (AccountSaveData)bf.Deserialize(file);
-				file.Close();
 				return save;
 			}
 		}
@@ -119,7 +118,6 @@ public class AccountManager : MonoBehaviour
 			BinaryFormatter bf = new BinaryFormatter();
 			using FileStream file = File.Create(path);
 			bf.Serialize(file, save);
-			file.Close();
 		}
 		catch (Exception e)
 		{

@@ -123,18 +123,16 @@ public class LanguageManager : MonoBehaviour
 		// Cycles forward; with 3 languages the index goes 1, 2, 3, then wraps to 1.
 		languageIndex++;
 
+		if (currentLanguage != null)
+			currentLanguage.isActive = false;
+
 		if (languageIndex <= AllLanguages.Count)
 		{
-			if (currentLanguage != null)
-				currentLanguage.isActive = false;
-
 			currentLanguage = AllLanguages[languageIndex - 1];
 		}
 		else
 		{
 			languageIndex = 1;
-			if (currentLanguage != null)
-				currentLanguage.isActive = false;
 			currentLanguage = AllLanguages[languageIndex - 1];
 		}
 		currentLanguage.isActive = true;
