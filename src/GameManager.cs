@@ -612,8 +612,9 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void Update () {
-		// Each press toggles pause once; Update still runs while paused, so Escape also resumes.
-		if (Input.GetKeyDown (KeyCode.Escape) && gameObject.activeInHierarchy) {
+		// Each press toggles pause once in a shown match; Update still runs while paused, so Escape
+		// also resumes. The lobby and the help panels keep their own pause.
+		if (Input.GetKeyDown (KeyCode.Escape) && GameGUI.activeInHierarchy && !GameHelpPanel.activeInHierarchy && !WEBGameHelpPanel.activeInHierarchy) {
 			PauseGame ();
 		}
 	}

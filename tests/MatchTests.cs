@@ -62,14 +62,15 @@ public class MatchTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Do("wait 9", "click StartGameButton", "wait 1.5", "click OnePlayerButton", "wait 3");
+			// Escape leaves the help panels' pause alone.
+			run.Do("wait 9", "click StartGameButton", "wait 1.5", "click OnePlayerButton", "wait 3", "key Escape");
 			Assert.True(Engine.Find("PrepareHelpPanel").activeInHierarchy);
 			Assert.Equal(0f, Time.timeScale);
 			run.Do("click ClosePrepareTutorialButton", "click Player1StartButton", "wait 3");
 			Assert.Equal("StatusReady", Shows("Player2StatusButton"));
 			Assert.True(Engine.Find("GameHelpPanel").activeInHierarchy);
 			Assert.Equal(0f, Time.timeScale);
-			run.Do("click CloseGameTutorialButton");
+			run.Do("key Escape", "click CloseGameTutorialButton");
 			Assert.Equal(1f, Time.timeScale);
 			Assert.False(Engine.Find("PausePanel").activeInHierarchy);
 			WaitForRound(run);

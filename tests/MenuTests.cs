@@ -89,7 +89,12 @@ public class MenuTests
 			Assert.Equal("Player2", run.Get<InputField>("Player2NameLable").text);
 		}
 		using (GameRun run = Lobby(new GameRun(dataDir), "TwoPlayersButton"))
+		{
 			Assert.Equal("Verylon", run.Get<InputField>("Player1NameInputField").text);
+			// Escape returns to a menu that still runs.
+			run.Do("key Escape", "wait 2", "click StartGameButton", "wait 1.1");
+			Assert.True(Active("ChangeGameStylePanel"));
+		}
 	}
 
 	[Fact]
