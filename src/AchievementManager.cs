@@ -17,9 +17,8 @@ public class AchievementManager : MonoBehaviour {
 	void Awake () {
         Instance = this;
 
-      string ccc2 = "";
-      ccc2 = Application.persistentDataPath + "/" + "achievementitems" + ".dat";
-      if (File.Exists(ccc2))
+      string path = Application.persistentDataPath + "/" + "achievementitems" + ".dat";
+      if (File.Exists(path))
       {
         AchievementList = new List<AchievementManagerItem>(LoadAchievementItems("achievementitems"));
       }
@@ -64,20 +63,19 @@ public class AchievementManager : MonoBehaviour {
     }
     public void IsDoneAllAchievement()
     {
-        List<AchievementManagerItem> fff = new List<AchievementManagerItem>(AchievementList);
-        int count = fff.Count - 1;
-        int aaa = 0;
-        for (int h = 0; h < fff.Count; h++)
+        int count = AchievementList.Count - 1;
+        int doneCount = 0;
+        for (int i = 0; i < AchievementList.Count; i++)
         {
-            AchievementManagerItem ll = fff[h];
-            if(ll.IsDone)
+            AchievementManagerItem item = AchievementList[i];
+            if(item.IsDone)
             {
-                aaa++;
+                doneCount++;
                 
             }
         }
 
-        if(aaa == count)
+        if(doneCount == count)
         {
             AchievementManagerItem ami;
             ami = GetAchievementForIndex("Yokozuna");
@@ -114,11 +112,11 @@ public class AchievementManager : MonoBehaviour {
     {
         for(int i = 0; i < AchievementList.Count; i++)
         {
-            AchievementManagerItem ii = AchievementList[i];
-            ii.CurrentProgress = 0;
-            ii.IsOpen = false;
-            ii.IsDone = false;
-            ii.NeedShow = true;
+            AchievementManagerItem item = AchievementList[i];
+            item.CurrentProgress = 0;
+            item.IsOpen = false;
+            item.IsDone = false;
+            item.NeedShow = true;
         }
     }
 
@@ -161,8 +159,7 @@ public class AchievementManager : MonoBehaviour {
    
     try
     {
-      string path = "";
-            path = Application.persistentDataPath + "/" + fileName + ".dat";
+      string path = Application.persistentDataPath + "/" + fileName + ".dat";
 
       if (File.Exists(path))
       {
@@ -170,9 +167,9 @@ public class AchievementManager : MonoBehaviour {
         /* 	Read the file	*/
         BinaryFormatter bf = new BinaryFormatter();
         using FileStream file = File.Open(path, FileMode.Open);
-        List<AchievementManagerItem> qqq = (List<AchievementManagerItem>)bf.Deserialize(file);
+        List<AchievementManagerItem> items = (List<AchievementManagerItem>)bf.Deserialize(file);
         file.Close();
-          return qqq;
+          return items;
       }
       else
         CanHaveAchievementItemsSaves = false;
@@ -198,8 +195,7 @@ public class AchievementManager : MonoBehaviour {
     {
         try
         {
-            string path = "";
-            path = Application.persistentDataPath + "/" + fileName + ".dat";
+            string path = Application.persistentDataPath + "/" + fileName + ".dat";
             BinaryFormatter bf = new BinaryFormatter();
             using FileStream file = File.Exists(path) ? File.Open(path, FileMode.Open) : File.Create(path);
             bf.Serialize(file, AchievementList);

@@ -38,10 +38,10 @@ public class GameAchievementManager : MonoBehaviour {
 
             for(int i = 0; i < AllOpenSpriteAchievement.Count; i++)
             {
-                Sprite ss = AllOpenSpriteAchievement[i];
-                if(req == ss.name)
+                Sprite sprite = AllOpenSpriteAchievement[i];
+                if(req == sprite.name)
                 {
-                    AchievementImage.sprite = ss;
+                    AchievementImage.sprite = sprite;
                     break;
                 }
             }
