@@ -87,8 +87,7 @@ public class AccountManager : MonoBehaviour
 			{
 				BinaryFormatter bf = new BinaryFormatter();
 				using FileStream file = File.Open(path, FileMode.Open);
-				AccountSaveData save = (AccountSaveData)bf.Deserialize(file);
-				return save;
+				return (AccountSaveData)bf.Deserialize(file);
 			}
 		}
 		catch (Exception e)

@@ -66,9 +66,7 @@ public class BillingManager : MonoBehaviour
 		OpenIAB.init(opt);
 
 
-		Dictionary<string, PurchaseSaveData> padict = new Dictionary<string, PurchaseSaveData>(AccountManager.Instance.PurchasedItemsNamesList);
-	                             
-		foreach (KeyValuePair<string, PurchaseSaveData> item in padict)
+		foreach (KeyValuePair<string, PurchaseSaveData> item in AccountManager.Instance.PurchasedItemsNamesList)
 
 			{
 				for(int i =0; i < AllPurchaseItems.Count; i++)

@@ -31,13 +31,13 @@ public class PlayerCumtomizeManager : MonoBehaviour
 
         // A purchase is added to every CustomizeItem of its part type, and a name with no matching
         // market sprite is ignored.
-        foreach (KeyValuePair<string, PurchaseSaveData> nameDode in purchasedItemsNamesList)
+        foreach (KeyValuePair<string, PurchaseSaveData> purchase in purchasedItemsNamesList)
         {
             foreach (CustomizeItem item in AllCustomizeItems)
             {
-                if (nameDode.Value.PurchasePartType == item.PartType)
+                if (purchase.Value.PurchasePartType == item.PartType)
                 {
-                    Sprite itemNew = GetItemSpriteByName(nameDode.Value.PurchaseName);
+                    Sprite itemNew = GetItemSpriteByName(purchase.Value.PurchaseName);
                     if (itemNew != null)
                     {
                         item.PartSpritesList.Add(itemNew);
@@ -72,10 +72,8 @@ public class PlayerCumtomizeManager : MonoBehaviour
         {
             if (item.PartType == partType)
             {
-                List<Sprite> allList = new List<Sprite>(item.PartSpritesList);
-
-                int rand = Random.Range(0, allList.Count);
-                outSprite = allList[rand];
+                int rand = Random.Range(0, item.PartSpritesList.Count);
+                outSprite = item.PartSpritesList[rand];
                 break;
             }
         }

@@ -61,9 +61,9 @@ public class PlayerPartsController : MonoBehaviour
             {
                 bodyPart.PreviewPartSprite.sprite = targetSprite;
                 // Only the alpha changes; the existing tint is kept.
-                Color c = bodyPart.PreviewPartSprite.GetComponent<SpriteRenderer>().color;
+                Color c = bodyPart.PreviewPartSprite.color;
                 c.a = alpha;
-                bodyPart.PreviewPartSprite.GetComponent<SpriteRenderer>().color = c;
+                bodyPart.PreviewPartSprite.color = c;
             }
         }
     }

@@ -46,7 +46,6 @@ public class SkillButton : MonoBehaviour
 		_oreolAnimator = OreolImage.GetComponent<Animator>();
 		// Starts locked; InteractableButton enables it only after enough clicks arrive.
 		_myButton.interactable = false;
-        _myButton = GetComponent<Button>();
 		_isCanActivate = true;
 		_oreolAnimator.SetBool("CanActive", _isCanActivate);
 	}
