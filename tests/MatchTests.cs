@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs J4 (match), J5 (skills), J6 (bot) and J8 (rank and experience), through the example's scenes.</summary>
+/// <summary>The match, skills, the bot, and rank and experience, through the example's scenes.</summary>
 public class MatchTests
 {
 	static GameManager Game { get { return GameManager.Instance; } }

@@ -4,7 +4,7 @@ using UnityEngine.Analytics;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J2 menu, J3 lobby, J7 achievements, J10 languages, J11 sound, J15 scenery, J16 analytics, J18 loading.</summary>
+/// <summary>Menu, lobby, achievements, languages, sound, scenery, analytics and scene loading.</summary>
 public class MenuTests
 {
 	static string SpriteOf(GameRun run, string name) { return run.Get<Image>(name).sprite.name; }
