@@ -443,7 +443,6 @@ namespace Game
                 }
                 else if (enemyRalative.x < 0)
                 {
-                    var player1 = GameManager.Instance.Player1;
                     var player2 = GameManager.Instance.Player2;
 
                     // Both fighters get mirrored scale and push direction so they face and push
@@ -459,8 +458,7 @@ namespace Game
                     // For player 1 the lose zones are swapped as well, so each fighter loses on
                     // the side it now has at its back.
                     Collider2D enemyLozeZone = collPlayer.PlayerLoseZone;
-                    Collider2D myLozeZone = PlayerLoseZone;
-                    collPlayer.PlayerLoseZone = myLozeZone;
+                    collPlayer.PlayerLoseZone = PlayerLoseZone;
                     PlayerLoseZone = enemyLozeZone;
                     Debug.Log("Enemy :" + enemyTransform.name + " left", this);
                 }
@@ -471,7 +469,6 @@ namespace Game
                 if (enemyRalative.x < 0)
                 {
                     var player1 = GameManager.Instance.Player1;
-                    var player2 = GameManager.Instance.Player2;
                     
                     transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
                     MoveVector3.x = -MoveVector3.x;
@@ -536,7 +533,6 @@ namespace Game
                 }
                 else if (enemyRalative.x < 0)
                 {
-                    var player1 = GameManager.Instance.Player1;
                     var player2 = GameManager.Instance.Player2;
 
                     transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
@@ -546,8 +542,7 @@ namespace Game
                     Player collPlayer = player2.gameObject.GetComponent<Player>();
                     collPlayer.MoveVector3.x = -collPlayer.MoveVector3.x;
                     Collider2D enemyLozeZone = collPlayer.PlayerLoseZone;
-                    Collider2D myLozeZone = PlayerLoseZone;
-                    collPlayer.PlayerLoseZone = myLozeZone;
+                    collPlayer.PlayerLoseZone = PlayerLoseZone;
                     PlayerLoseZone = enemyLozeZone;
                     Debug.Log("Enemy :" + enemyTransform.name + " left", this);
                 }
@@ -558,7 +553,6 @@ namespace Game
                 if (enemyRalative.x < 0)
                 {
                     var player1 = GameManager.Instance.Player1;
-                    var player2 = GameManager.Instance.Player2;
 
                     transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
                     MoveVector3.x = -MoveVector3.x;
